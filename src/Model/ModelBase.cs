@@ -18,13 +18,19 @@ namespace TortaVia.NetTrmp.Notification.Model.Warning
 		public static List<T> DataTableToList<T>(DataTable dt) where T : new()
 		{
 			List<T> list = new List<T>();
+			List<(DataColumn column, PropertyInfo property)> fields = new List<(DataColumn, PropertyInfo)>();
+			foreach (DataColumn column in dt.Columns)
+			{
+				PropertyInfo property = typeof(T).GetProperty(column.ColumnName.Replace("_", ""), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+				if (property != null)
+					fields.Add((column, property));
+			}
 			foreach (DataRow row in dt.Rows)
 			{
 				T model = new T();
-				foreach (DataColumn column in dt.Columns)
+				foreach (var (column, property) in fields)
 				{
-					PropertyInfo property = typeof(T).GetProperty(column.ColumnName.Replace("_", ""), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-					if (property != null && row[column] != DBNull.Value)
+					if (row[column] != DBNull.Value)
 						property.SetValue(model, row[column]);
 				}
 				list.Add(model);
