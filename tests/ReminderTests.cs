@@ -3,7 +3,7 @@ using TortaVia.NetTrmp.Notification.SQLServerDAL.Warning;
 using Xunit;
 using Model = TortaVia.NetTrmp.Notification.Model.Warning;
 
-// Jobs 7 and 8: a user's open reminders and the reminder menu, and the rules they rest on.
+// A user's open reminders and the reminder menu, and the rules they rest on.
 public class ReminderTests
 {
     readonly MessageInfo messages = new();

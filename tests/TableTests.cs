@@ -20,7 +20,7 @@ static class StandIn
     public static string NewName() => Guid.NewGuid().ToString("N").Substring(0, 12);
 }
 
-// Jobs 1 to 6: add, change, delete and find on each table, and the rules they rest on.
+// Add, change, delete and find on each table, and the rules they rest on.
 public class TableTests
 {
     public TableTests() => StandIn.Start();
