@@ -178,8 +178,8 @@ namespace TortaVia.NetTrmp.Notification.SQLServerDAL.Warning
 				paras.Add(new SqlParameter("@Cancel_Time", SqlDbType.DateTime) { SqlValue=Cancel_Time.Value});
 			}
 			#region
-			// The same array is passed to DoPageInfo and to the query, so any paging parameters it
-			// adds are visible to ExecuteDataTable.
+			// The same array is passed to DoPageInfo and to the query. DoPageInfo adds no
+			// parameters of its own, so the paged SQL needs only these.
 			SqlParameter[] parameters = paras.ToArray();
             string sql = SqlHelper.DoPageInfo(strSql, parameters, pageInfo);
             DataTable dt = SqlHelper.ExecuteDataTable(sql, parameters, CommandType.Text);
